@@ -44,8 +44,8 @@ public class UIController : MonoBehaviour
 
     public void Pass()
     {
-        // solo game
-        if (gc.gd.gameType == GameData.GameType.Solo)
+        // block game
+        if (gc.gd.gameType == 0)
         {
             passPanel.transform.DOMove(bc.offScreenPosition.transform.position, 1.5f).SetEase(Ease.InOutExpo);
             gc.youPass = true;
@@ -53,8 +53,8 @@ public class UIController : MonoBehaviour
             else gc.NewTurn(true);
         }
 
-        // multiplayer game
-        if (gc.gd.gameType == GameData.GameType.Multiplayer || gc.gd.gameType == GameData.GameType.Network)
+        // draw and all fives games
+        if (gc.gd.gameType == 1 || gc.gd.gameType == 2)
         {
             passPanel.transform.DOMove(bc.offScreenPosition.transform.position, 1.5f).SetEase(Ease.InOutExpo);
             // youPass is set before opponentPass is checked. Two passes in a row end the round,
@@ -69,14 +69,14 @@ public class UIController : MonoBehaviour
     {
         passPanel.transform.DOMove(bc.onScreenPosition.transform.position, 1.5f).SetEase(Ease.InOutExpo);
 
-        if (gc.gd.gameType == GameData.GameType.Solo)
+        if (gc.gd.gameType == 0)
         {
             passButton.SetActive(true);
             passBoneyardButton.SetActive(false);
             passPanelText.SetActive(false);
 
         }
-        if (gc.gd.gameType == GameData.GameType.Multiplayer || gc.gd.gameType == GameData.GameType.Network)
+        if (gc.gd.gameType == 1 || gc.gd.gameType == 2)
         {
             // In these modes the pass is recorded as soon as the panel is shown, not when its
             // button is pressed.
