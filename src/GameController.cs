@@ -204,6 +204,8 @@ public class GameController : MonoBehaviour
     {
         if (!pass)
         {
+            // A tile was laid, so a pass before it no longer counts towards two in a row.
+            CheckIfRoundOver();
             StartCoroutine(ShrinkDominoes());
 
             // Centring needs at least two played tiles to have a span. With one tile the layout

@@ -1,0 +1,180 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>One test a job, played through the host as a player would.</summary>
+public class JobTests
+{
+    static string Prefs(string lines)
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, lines);
+        return path;
+    }
+
+    [Fact]
+    public void StartFadesInAndSlidesInTheStartingPanelWithTheSavedTotals()
+    {
+        var p = new Play("draw", 1, Prefs("yourDrawScore=12\nopponentDrawScore=7\nyourBlockScore=50\n"));
+
+        Assert.StartsWith("screen 1080 x 2280, music volume 0.8\n", p.Screen);
+        Assert.Equal(0, p.sc.fadePanel.color.a);
+        Assert.True(Play.OnScreen(p.gc.startingPanel));
+        Assert.Contains("Starting Panel\n  Game Type \"draw dominoes\"\n  Your Total \"12\"\n  Opponent Total \"7\"\n", p.Screen);
+        Assert.Contains("Top Menu\n  Your Score \"12\"\n  Opponent Score \"7\"\n", p.Screen);
+    }
+
+    [Fact]
+    public void AutoDealGivesSevenEachAndTheOpponentsHigherTileOpensAtTheCentreScoringFives()
+    {
+        var p = new Play("fives", 5);
+        p.Tap("Auto Deal");
+
+        Assert.False(Play.OnScreen(p.gc.startingPanel));
+        Assert.Equal(7, p.gc.yourDominoDPS.Count);
+        Assert.Equal(6, p.gc.opponentDominoDPS.Count);
+        Assert.Equal(14, p.bc.boneyardDPS.Count);
+        DominoPrefabScript opening = Assert.Single(p.gc.playedDPS);
+        Assert.Equal((6, 4), (opening.topNumber, opening.bottomNumber));
+        Assert.All(p.gc.opponentDominoDPS, d => Assert.True(d.topNumber + d.bottomNumber <= 10));
+        Assert.Contains($"[{opening.GetComponent<UnityEngine.UI.Button>().GetInstanceID()}] Domino(Clone) at (0, 100) turn 90\n    bar\n    top 6\n    bottom 4\n", p.Screen);
+        Assert.Equal("10", p.sc.opponentScoreTopMenu.text);
+        Assert.Equal(10, PlayerPrefs.GetInt("opponentFivesScore"));
+    }
+
+    [Fact]
+    public void ChooseOwnBringsSevenTappedTilesFaceUpIntoTheHandAndStartsTheGame()
+    {
+        var p = new Play("draw", 3);
+        p.Tap("Choose Own");
+
+        Assert.True(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.Equal(28, p.bc.boneyardDPS.Count);
+        Assert.All(p.bc.boneyardDPS, d => Assert.False(d.bar.activeSelf));
+        DominoPrefabScript[] chosen = p.bc.boneyardDPS.Take(7).ToArray();
+        foreach (DominoPrefabScript tile in chosen) p.Tap(tile);
+
+        Assert.Equal(chosen, p.gc.yourDominoDPS);
+        Assert.All(chosen, d => Assert.True(d.bar.activeSelf && d.topNumbers[d.topNumber].activeSelf));
+        Assert.All(chosen, d => Assert.Equal(p.gc.dc.yourHandParent.transform, d.transform.parent));
+        Assert.Equal(7, p.gc.opponentDominoDPS.Count + p.gc.playedDPS.Count);
+        Assert.Equal(14, p.bc.boneyardDPS.Count);
+        Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.Single(p.gc.playedDPS);
+        Assert.Contains("(the phone vibrates for 80 ms)", p.Output);
+    }
+
+    static float Distance(Transform a, Transform b)
+    {
+        Vector3 d = a.position - b.position;
+        return System.Math.Abs(d.x) + System.Math.Abs(d.y);
+    }
+
+    [Fact]
+    public void YourMoveRaisesAnOutlinedTileShowsItsSpacesAndLaysItTurnedToMatch()
+    {
+        var p = new Play("block", 7);
+        p.Tap("Auto Deal");
+        Assert.All(p.gc.yourDominoDPS, d => Assert.True(d.outline.activeSelf));
+        DominoPrefabScript first = p.gc.yourDominoDPS.First(d => d.topNumber == 6 && d.bottomNumber == 6);
+        float y = first.transform.position.y;
+        p.Tap(first);
+        Assert.Equal(y + 20, first.transform.position.y);
+        p.Tap(first);
+        Assert.Equal(first, p.gc.playedDPS[0]);
+        Assert.Equal(p.gc.dc.playedDominoParent.transform, first.transform.parent);
+
+        DominoPrefabScript tile = p.Outlined;
+        y = tile.transform.position.y;
+        p.Tap(tile);
+        GameObject space = Assert.Single(p.Spaces);
+        Assert.Contains($"[{space.GetComponent<UnityEngine.UI.Button>().GetInstanceID()}] {space.name}\n", p.Screen);
+        p.Tap(tile);
+        Assert.Equal(y, tile.transform.position.y);
+        Assert.Empty(p.Spaces);
+
+        p.Tap(tile);
+        DominoPrefabScript end = space.transform.parent.GetComponent<DominoPrefabScript>();
+        p.Tap(space.transform);
+        Assert.Contains(tile, p.gc.playedDPS);
+        // The half that matches the end it was laid on lies next to that end.
+        Transform matching = tile.topNumber == end.topNumber || tile.topNumber == end.bottomNumber ? tile.top : tile.bottom;
+        Transform other = matching == tile.top ? tile.bottom : tile.top;
+        Assert.True(Distance(matching, end.transform) < Distance(other, end.transform));
+    }
+
+    [Fact]
+    public void TheOpponentLaysItsHighestPlayableTileOnAFittingEnd()
+    {
+        var p = new Play("block", 7);
+        p.Tap("Auto Deal");
+        DominoPrefabScript first = p.gc.yourDominoDPS.First(d => d.topNumber == 6 && d.bottomNumber == 6);
+        DominoPrefabScript expected = p.gc.opponentDominoDPS.Where(d => d.topNumber == 6 || d.bottomNumber == 6)
+            .OrderBy(d => d.topNumber + d.bottomNumber).Last();
+
+        p.Tap(first);
+        p.Tap(first);
+
+        Assert.Equal(new[] { first, expected }, p.gc.playedDPS);
+        Assert.True(expected.bar.activeSelf);
+        Assert.True(first.leftSpinnerConnected || first.rightSpinnerConnected);
+        Assert.Equal(6, p.gc.opponentDominoDPS.Count);
+        Assert.True(p.gc.yourTurn);
+    }
+
+    /// <summary>Lays outlined tiles until the pass panel comes.</summary>
+    static void PlayUntilPass(Play p)
+    {
+        while (!Play.OnScreen(p.uic.passPanel)) p.PlayTile(p.Outlined);
+    }
+
+    [Fact]
+    public void WithoutAMoveInDrawYouDrawFromTheBoneyardUntilATileFitsAndSoDoesTheOpponent()
+    {
+        var p = new Play("draw", 3);
+        p.Tap("Auto Deal");
+        PlayUntilPass(p);
+        Assert.Contains("Pass Panel\n  Pass Text \"no move: take a tile from the boneyard\"\n  [", p.Screen);
+        Assert.DoesNotContain("] Pass\n", p.Screen);
+
+        p.Tap("Boneyard OK");
+        Assert.True(Play.OnScreen(p.bc.BoneyardPanel));
+        int hand = p.gc.yourDominoDPS.Count;
+        while (p.Outlined == null) p.Tap(p.bc.boneyardDPS[0]);
+        Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.Equal(p.Outlined, p.gc.yourDominoDPS.Last());
+
+        int opponentBefore = p.gc.opponentDominoDPS.Count, boneyardBefore = p.bc.boneyardDPS.Count;
+        p.PlayTile(p.Outlined);
+        int drawn = boneyardBefore - p.bc.boneyardDPS.Count;
+        Assert.Equal(2, drawn);
+        Assert.Equal(opponentBefore + drawn - 1, p.gc.opponentDominoDPS.Count);
+        Assert.False(Play.OnScreen(p.uic.opponentPassesPanel));
+    }
+
+    [Fact]
+    public void InBlockAStuckSidePassesAndTwoPassesInARowEndTheRound()
+    {
+        var p = new Play("block", 20);
+        p.Tap("Auto Deal");
+        for (int i = 0; i < 4; i++) p.PlayTile(p.Outlined);
+        int opponent = p.gc.opponentDominoDPS.Count;
+        p.PlayTile(p.Outlined);
+        Assert.Equal(opponent, p.gc.opponentDominoDPS.Count);
+        Assert.True(p.gc.opponentPass);
+        Assert.True(p.gc.yourTurn);
+        p.PlayTile(p.Outlined);
+
+        Assert.True(Play.OnScreen(p.uic.passPanel));
+        Assert.Contains("Pass Panel\n  [", p.Screen);
+        Assert.DoesNotContain("Boneyard OK", p.Screen);
+        opponent = p.gc.opponentDominoDPS.Count;
+        p.Tap("Pass");
+        Assert.Equal(opponent - 1, p.gc.opponentDominoDPS.Count);
+        Assert.False(Play.OnScreen(p.sc.gameOverPanel));
+        Assert.True(Play.OnScreen(p.uic.passPanel));
+        p.Tap("Pass");
+        Assert.True(Play.OnScreen(p.sc.gameOverPanel));
+    }
+}
