@@ -150,11 +150,11 @@ public class ScoringController : MonoBehaviour
             opponentCount += dps.bottomNumber;
         }
 
-        yourScoreThisRoundNumber.text = opponentScoreThisRound.ToString();
         yourScoreThisRound = yourCount;
 
         opponentScoreThisRoundNumber.text = yourScoreThisRound.ToString();
         opponentScoreThisRound = opponentCount;
+        yourScoreThisRoundNumber.text = opponentScoreThisRound.ToString();
 
         // These three branches are exclusive, and exactly one of them runs.
         if (yourCount < opponentCount)

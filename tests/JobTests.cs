@@ -177,4 +177,25 @@ public class JobTests
         p.Tap("Pass");
         Assert.True(Play.OnScreen(p.sc.gameOverPanel));
     }
+
+    static int Pips(System.Collections.Generic.IEnumerable<DominoPrefabScript> hand) => hand.Sum(d => d.topNumber + d.bottomNumber);
+
+    [Fact]
+    public void TheRoundEndsWithTheHandsShownScoredAndStoredAndAtAHundredTheMatchIsLost()
+    {
+        var p = new Play("block", 1, Prefs("opponentBlockScore=90\nyourBlockScore=40\nopponentDrawScore=5\n"));
+        p.Tap("Auto Deal");
+        p.PlayRound();
+
+        int yours = Pips(p.gc.yourDominoDPS), theirs = Pips(p.gc.opponentDominoDPS);
+        Assert.True(yours > theirs && theirs > 0);
+        Assert.All(p.gc.opponentDominoDPS, d => Assert.True(d.bar.activeSelf && d.bottomNumbers[d.bottomNumber].activeSelf));
+        Assert.All(p.gc.yourDominoDPS, d => Assert.False(d.outline.activeSelf));
+        Assert.Contains($"Game Over Panel\n  Game Type \"block dominoes\"\n  Win Text \"you lose!\"\n  Your Round Score \"{theirs}\"\n  Opponent Round Score \"{yours}\"\n"
+            + $"  Your Total \"40\"\n  Opponent Total \"{90 + yours}\"\n  Opponent Popup \"+ {yours}\"\n", p.Screen);
+        Assert.Equal(90 + yours, PlayerPrefs.GetInt("opponentBlockScore"));
+        Assert.Equal(40, PlayerPrefs.GetInt("yourBlockScore"));
+        Assert.Equal(5, PlayerPrefs.GetInt("opponentDrawScore"));
+        Assert.Contains($"You Win Panel\n  Victory Message \"you were vanquished! you'll get them next time...\"\n  Your Score \"40\"\n  Opponent Score \"{90 + yours}\"\n", p.Screen);
+    }
 }
