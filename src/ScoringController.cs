@@ -310,9 +310,7 @@ public class ScoringController : MonoBehaviour
                 if (PlayerPrefs.HasKey("yourDrawScore"))
                 {
                     yourTotalScore = PlayerPrefs.GetInt("yourDrawScore");
-                    // In draw mode the label already includes this round's points. The other modes
-                    // show the old total and leave the increase to AnimateNumbers.
-                    yourScoreTotal.text = (yourTotalScore + opponentScoreThisRound).ToString();
+                    yourScoreTotal.text = yourTotalScore.ToString();
                 }
 
                 if (!PlayerPrefs.HasKey("yourDrawScore"))
@@ -324,7 +322,7 @@ public class ScoringController : MonoBehaviour
                 if (PlayerPrefs.HasKey("opponentDrawScore"))
                 {
                     opponentTotalScore = PlayerPrefs.GetInt("opponentDrawScore");
-                    opponentScoreTotal.text = (opponentTotalScore + yourScoreThisRound).ToString();
+                    opponentScoreTotal.text = opponentTotalScore.ToString();
                 }
 
                 if (!PlayerPrefs.HasKey("opponentDrawScore"))

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,6 +7,13 @@ using Xunit;
 
 public class RuleTests
 {
+    static string Prefs(string lines)
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, lines);
+        return path;
+    }
+
     [Fact]
     public void SetupDominoDataMakesTheTwentyEightTilesAllInTheBoneyard()
     {
@@ -19,5 +27,21 @@ public class RuleTests
         Assert.Equal(7, dc.allDominoes.Count(d => d.doubleDots));
         Assert.All(dc.allDominoes, d => Assert.Equal(d.topNo == d.bottomNo, d.doubleDots));
         Assert.Equal(dc.allDominoes, dc.boneYard);
+    }
+
+    [Fact]
+    public void InDrawTheGameOverPanelLeavesTheLosersTotalAndCountsTheWinnersUpToTheStoredOne()
+    {
+        var p = new Play("draw", 33, Prefs("yourDrawScore=20\nopponentDrawScore=30\n"));
+        p.Tap("Auto Deal");
+        p.PlayRound();
+
+        int yours = p.gc.yourDominoDPS.Sum(d => d.topNumber + d.bottomNumber);
+        Assert.Equal("you lose!", p.sc.winText.text);
+        Assert.NotEqual(0, p.sc.opponentScoreThisRound);
+        Assert.Equal("20", p.sc.yourScoreTotal.text);
+        Assert.Equal((30 + yours).ToString(), p.sc.opponentScoreTotal.text);
+        Assert.Equal(20, PlayerPrefs.GetInt("yourDrawScore"));
+        Assert.Equal(30 + yours, PlayerPrefs.GetInt("opponentDrawScore"));
     }
 }
