@@ -916,6 +916,7 @@ public class DominoPrefabScript : MonoBehaviour
 
 
         gc.yourDominoDPS.Remove(this);
+        gc.opponentDominoDPS.Remove(this);
         gc.playedDPS.Add(this);
 
         transform.SetParent(dc.playedDominoParent.transform);

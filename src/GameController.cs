@@ -680,11 +680,8 @@ public class GameController : MonoBehaviour
         // matches against it.
         highestOpponentDomino = HighestOpponentDomino();
         SetTargetLocation();
+        // PlaceDominoOnTable takes the tile from the hand and ends the round if it was the last.
         highestOpponentDomino.PlaceDominoOnTable();
-        opponentDominoDPS.Remove(highestOpponentDomino);
-        // An empty opponent hand ends the round at once. No NewTurn call is made here after
-        // placement.
-        if (opponentDominoDPS.Count == 0) RoundIsOver();
     }
 
     /// <summary>
@@ -724,12 +721,7 @@ public class GameController : MonoBehaviour
                 // highestOpponentDomino, not a tile chosen by HighestOpponentDomino.
                 SetTargetLocation();
                 highestOpponentDomino.PlaceDominoOnTable();
-                opponentDominoDPS.Remove(highestOpponentDomino);
-                if (opponentDominoDPS.Count == 0)
-                {
-                    bc.MoveOffBoneyard();
-                    RoundIsOver();
-                }
+                if (opponentDominoDPS.Count == 0) bc.MoveOffBoneyard();
                 break;
             }
         }

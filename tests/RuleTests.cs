@@ -44,4 +44,18 @@ public class RuleTests
         Assert.Equal(20, PlayerPrefs.GetInt("yourDrawScore"));
         Assert.Equal(30 + yours, PlayerPrefs.GetInt("opponentDrawScore"));
     }
+
+    [Fact]
+    public void WhenTheOpponentLaysItsLastTileTheRoundEndsOnceAndNoTurnFollows()
+    {
+        var p = new Play("block", 6);
+        p.Tap("Auto Deal");
+        p.PlayRound();
+
+        Assert.Empty(p.gc.opponentDominoDPS);
+        Assert.True(Play.OnScreen(p.sc.gameOverPanel));
+        Assert.False(Play.OnScreen(p.uic.passPanel));
+        Assert.All(p.gc.yourDominoDPS, d => Assert.False(d.outline.activeSelf));
+        Assert.Equal(p.gc.yourDominoDPS.Sum(d => d.topNumber + d.bottomNumber), PlayerPrefs.GetInt("opponentBlockScore"));
+    }
 }
