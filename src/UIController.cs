@@ -104,7 +104,15 @@ public class UIController : MonoBehaviour
     public void PassOKButton()
     {
         passPanel.transform.DOMove(bc.offScreenPosition.transform.position, 1.5f).SetEase(Ease.InOutExpo);
-        bc.MoveOnBoneyard();
+        // An empty boneyard with still no playable tile ends the round: there is nothing to draw.
+        if (bc.boneyardDPS.Count == 0)
+        {
+            gc.RoundIsOver();
+        }
+        else
+        {
+            bc.MoveOnBoneyard();
+        }
     }
 
     public void OptionsButton()

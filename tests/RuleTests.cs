@@ -58,4 +58,19 @@ public class RuleTests
         Assert.All(p.gc.yourDominoDPS, d => Assert.False(d.outline.activeSelf));
         Assert.Equal(p.gc.yourDominoDPS.Sum(d => d.topNumber + d.bottomNumber), PlayerPrefs.GetInt("opponentBlockScore"));
     }
+
+    [Fact]
+    public void WithNoMoveAndAnEmptyBoneyardTheRoundEnds()
+    {
+        var p = new Play("draw", 40);
+        p.Tap("Auto Deal");
+        for (int i = 0; i < 60 && !(Play.OnScreen(p.uic.passPanel) && p.bc.boneyardDPS.Count == 0); i++) p.PlayRound(1);
+        Assert.False(Play.OnScreen(p.sc.gameOverPanel));
+
+        p.Tap("Boneyard OK");
+
+        Assert.True(Play.OnScreen(p.sc.gameOverPanel));
+        Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.Equal("you lose!", p.sc.winText.text);
+    }
 }
