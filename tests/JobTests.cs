@@ -198,4 +198,150 @@ public class JobTests
         Assert.Equal(5, PlayerPrefs.GetInt("opponentDrawScore"));
         Assert.Contains($"You Win Panel\n  Victory Message \"you were vanquished! you'll get them next time...\"\n  Your Score \"40\"\n  Opponent Score \"{90 + yours}\"\n", p.Screen);
     }
+
+    [Fact]
+    public void InAllFivesEachSpaceShowsItsCountAndAMultipleOfFiveFliesToTheTopMenuAndIsStored()
+    {
+        var p = new Play("fives", 6);
+        p.Tap("Auto Deal");
+        Assert.Equal((6, 6), (p.gc.playedDPS[0].topNumber, p.gc.playedDPS[0].bottomNumber));
+        p.Tap(p.gc.yourDominoDPS.First(d => d.topNumber == 6 && d.bottomNumber == 3));
+
+        Assert.Equal(new[] { "Spinner Left", "Spinner Right" }, p.Spaces.Select(s => s.name));
+        Assert.Contains("] Spinner Left\n      Possible Number(Clone) \"15\"\n", p.Screen);
+        Assert.Contains("] Spinner Right\n      Possible Number(Clone) \"15\"\n", p.Screen);
+        p.Tap(p.Spaces[0].transform);
+
+        Assert.DoesNotContain("Possible Number", p.Screen);
+        Assert.Equal("15", p.sc.yourScoreTopMenu.text);
+        Assert.Equal(15, PlayerPrefs.GetInt("yourFivesScore"));
+        Assert.Equal(Vector3.zero, p.sc.fivesScorePanelYou.transform.localScale);
+        Assert.Equal(p.sc.fivesScorePanelStartPos.position, p.sc.fivesScorePanelYou.transform.position);
+    }
+
+    [Fact]
+    public void AfterARoundPlayAgainAndMainMenuAndAfterAMatchNewGameAndBackToMenu()
+    {
+        string prefs = Prefs("opponentBlockScore=60\nyourDrawScore=30\n");
+        var p = new Play("block", 1, prefs);
+        p.Tap("Auto Deal");
+        p.PlayRound();
+        int theirs = PlayerPrefs.GetInt("opponentBlockScore");
+        Assert.True(theirs > 60 && theirs < 100);
+        p.Tap("Play Again");
+        Assert.Contains($"Game Type \"block dominoes\"\n  Your Total \"0\"\n  Opponent Total \"{theirs}\"\n", p.Screen);
+        p.Tap("Auto Deal");
+        Assert.Equal(14, p.gc.yourDominoDPS.Count + p.gc.opponentDominoDPS.Count + p.gc.playedDPS.Count);
+        p.PlayRound();
+        p.Tap("Main Menu");
+        Assert.True(p.host.InMainMenu);
+        p.Command("block");
+        Assert.Contains("Game Type \"block dominoes\"", p.Output);
+
+        File.WriteAllText(prefs, "opponentBlockScore=95\nyourDrawScore=30\n");
+        p = new Play("block", 1, prefs);
+        p.Tap("Auto Deal");
+        p.PlayRound();
+        Assert.True(Play.OnScreen(p.sc.youWinPanel));
+        p.Tap("New Game");
+        Assert.Contains("Your Total \"0\"\n  Opponent Total \"0\"\n", p.Screen);
+        File.WriteAllText(prefs, "opponentBlockScore=95\nyourDrawScore=30\n");
+        p = new Play("block", 1, prefs);
+        p.Tap("Auto Deal");
+        p.PlayRound();
+        p.Tap("Back To Menu");
+        Assert.True(p.host.InMainMenu);
+        Assert.Equal(0, PlayerPrefs.GetInt("opponentBlockScore"));
+        Assert.Equal(30, PlayerPrefs.GetInt("yourDrawScore"));
+    }
+
+    [Fact]
+    public void OptionsTurnMusicAndTheTapsVibrationOffAndOnAndQuitAsksFirst()
+    {
+        var p = new Play("block", 7);
+        p.Tap("Options");
+        Assert.Contains("Options Panel\n  [", p.Screen);
+        Assert.Contains("] Music \"music off\"\n", p.Screen);
+        Assert.Contains("] Vibration \"vibration off\"\n", p.Screen);
+        p.Tap("Music");
+        Assert.StartsWith("screen 1080 x 2280, music volume 0\n", p.Output);
+        Assert.Contains("] Music \"music on\"\n", p.Output);
+        p.Tap("Music");
+        Assert.Equal(0.8f, p.uic.music.volume);
+        p.Tap("Vibration");
+        Assert.Contains("] Vibration \"vibration on\"\n", p.Output);
+        p.Tap("Back");
+        Assert.False(Play.OnScreen(p.uic.optionsPanel));
+
+        p.Tap("Auto Deal");
+        p.Tap(p.Outlined);
+        Assert.DoesNotContain("vibrates", p.Output);
+        p.Tap("Options");
+        p.Tap("Vibration");
+        p.Tap("Back");
+        p.Tap(p.Outlined);
+        Assert.Contains("(the phone vibrates for 80 ms)\n", p.Output);
+
+        p.Tap("Options");
+        p.Tap("Quit");
+        Assert.True(Play.OnScreen(p.uic.areYouSurePanel));
+        Assert.False(Play.OnScreen(p.uic.optionsPanel));
+        p.Tap("No");
+        Assert.True(Play.OnScreen(p.uic.optionsPanel));
+        p.Tap("Quit");
+        p.Tap("Yes");
+        Assert.True(p.host.InMainMenu);
+    }
+
+    [Fact]
+    public void TheBoneyardButtonSlidesTheBoneyardOnAndOff()
+    {
+        var p = new Play("draw", 1);
+        p.Tap("Auto Deal");
+        p.Tap("Boneyard");
+        Assert.True(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.Equal(14, p.Screen.Split('\n').SkipWhile(l => l != "Boneyard Panel").TakeWhile(l => l.StartsWith(" ") || l == "Boneyard Panel").Count(l => l.EndsWith("] Domino(Clone)")));
+        p.Tap("Boneyard");
+        Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
+        Assert.DoesNotContain("Boneyard Panel", p.Screen);
+    }
+
+    [Fact]
+    public void TheTableShrinksAndStaysCentredAndNearABoundaryOffersTheCornerSpaces()
+    {
+        var p = new Play("draw", 4);
+        p.Tap("Auto Deal");
+        Transform table = p.gc.dc.playedDominoParent.transform;
+        GameObject[] corners = null;
+        for (int i = 0; i < 40 && corners == null; i++)
+        {
+            float scale = table.localScale.x;
+            if (p.Outlined == null)
+            {
+                p.PlayRound(1);
+                continue;
+            }
+            DominoPrefabScript tile = p.Outlined;
+            p.Tap(tile);
+            if (p.Spaces.Any(s => s.name == "Bottom Left"))
+            {
+                corners = p.Spaces;
+                break;
+            }
+            p.Tap(p.gc.firstDominoPlayed ? p.Spaces[0].transform : tile.transform);
+            Assert.True(table.localScale.x < scale - 0.05f || scale < 1.05f);
+            Assert.True(table.localScale.x > 0.999f);
+            float[] xs = table.Cast<Transform>().Select(t => t.position.x).ToArray();
+            float[] ys = table.Cast<Transform>().Select(t => t.position.y).ToArray();
+            Assert.Equal(0, (xs.Min() + xs.Max()) / 2, 0);
+            Assert.Equal(100, (ys.Min() + ys.Max()) / 2, 0);
+        }
+
+        Assert.Equal(1f, table.localScale.x, 3);
+        DominoPrefabScript end = corners.First(s => s.name == "Bottom Left").transform.parent.GetComponent<DominoPrefabScript>();
+        Assert.Contains(end.bottomRight, corners);
+        Assert.DoesNotContain(end.bottomBottom, corners);
+        Vector3 checker = end.bottomBoundaryChecker.position;
+        Assert.True(checker.x < -480 || checker.x > 480 || checker.y > 800 || checker.y < -600);
+    }
 }
