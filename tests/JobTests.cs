@@ -6,17 +6,10 @@ using Xunit;
 /// <summary>One test a job, played through the host as a player would.</summary>
 public class JobTests
 {
-    static string Prefs(string lines)
-    {
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, lines);
-        return path;
-    }
-
     [Fact]
     public void StartFadesInAndSlidesInTheStartingPanelWithTheSavedTotals()
     {
-        var p = new Play("draw", 1, Prefs("yourDrawScore=12\nopponentDrawScore=7\nyourBlockScore=50\n"));
+        var p = new Play("draw", 1, Play.Prefs("yourDrawScore=12\nopponentDrawScore=7\nyourBlockScore=50\n"));
 
         Assert.StartsWith("screen 1080 x 2280, music volume 0.8\n", p.Screen);
         Assert.Equal(0, p.sc.fadePanel.color.a);
@@ -183,7 +176,7 @@ public class JobTests
     [Fact]
     public void TheRoundEndsWithTheHandsShownScoredAndStoredAndAtAHundredTheMatchIsLost()
     {
-        var p = new Play("block", 1, Prefs("opponentBlockScore=90\nyourBlockScore=40\nopponentDrawScore=5\n"));
+        var p = new Play("block", 1, Play.Prefs("opponentBlockScore=90\nyourBlockScore=40\nopponentDrawScore=5\n"));
         p.Tap("Auto Deal");
         p.PlayRound();
 
@@ -222,7 +215,7 @@ public class JobTests
     [Fact]
     public void AfterARoundPlayAgainAndMainMenuAndAfterAMatchNewGameAndBackToMenu()
     {
-        string prefs = Prefs("opponentBlockScore=60\nyourDrawScore=30\n");
+        string prefs = Play.Prefs("opponentBlockScore=60\nyourDrawScore=30\n");
         var p = new Play("block", 1, prefs);
         p.Tap("Auto Deal");
         p.PlayRound();

@@ -25,6 +25,14 @@ public class Play
         host.Start(Array.IndexOf(GameHost.variants, variant));
     }
 
+    /// <summary>A PlayerPrefs file holding the given totals, as an earlier session left them.</summary>
+    public static string Prefs(string lines)
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, lines);
+        return path;
+    }
+
     public GameController gc => GameObject.FindGameObjectWithTag("Controllers").GetComponent<GameController>();
     public ScoringController sc => gc.sc;
     public BoneyardController bc => gc.bc;

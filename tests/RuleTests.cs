@@ -8,13 +8,6 @@ using Xunit;
 
 public class RuleTests
 {
-    static string Prefs(string lines)
-    {
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, lines);
-        return path;
-    }
-
     /// <summary>A tile dealt straight into a hand, for the rules that need a given deal.</summary>
     static DominoPrefabScript Tile(Play p, int top, int bottom, bool yours)
     {
@@ -139,7 +132,7 @@ public class RuleTests
     [Fact]
     public void ATieIsADrawScoredToTheOpponent()
     {
-        var p = new Play("block", 1, Prefs("opponentBlockScore=10\n"));
+        var p = new Play("block", 1, Play.Prefs("opponentBlockScore=10\n"));
         Deal(p, "6-6 2-1", "6-5 3-0");
         p.PlayTile(Yours(p, 6, 6));
         p.Tap("Pass");
@@ -156,7 +149,7 @@ public class RuleTests
     [InlineData("fives", "yourFivesScore=228", true, 27, true)]
     public void TheMatchEndsAtAHundredAndAtTwoHundredAndFiftyInAllFives(string variant, string stored, bool youWin, int points, bool over)
     {
-        var p = new Play(variant, 1, Prefs(stored + "\n"));
+        var p = new Play(variant, 1, Play.Prefs(stored + "\n"));
         p.sc.youWin = youWin;
         p.sc.opponentScoreThisRound = p.sc.yourScoreThisRound = points;
         p.sc.UpdateAndStoreScores();
@@ -195,7 +188,7 @@ public class RuleTests
     [Fact]
     public void InDrawTheGameOverPanelLeavesTheLosersTotalAndCountsTheWinnersUpToTheStoredOne()
     {
-        var p = new Play("draw", 33, Prefs("yourDrawScore=20\nopponentDrawScore=30\n"));
+        var p = new Play("draw", 33, Play.Prefs("yourDrawScore=20\nopponentDrawScore=30\n"));
         p.Tap("Auto Deal");
         p.PlayRound();
 
