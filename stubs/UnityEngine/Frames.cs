@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class Frames
     {
-        public const float step = 0.02f;
+        const float step = 0.02f;
 
         class Routine
         {
@@ -34,10 +34,10 @@ namespace UnityEngine
         /// <summary>What went wrong in the game's code, as Unity would log it.</summary>
         public static readonly List<string> errors = new List<string>();
 
-        public static double time => frame * (double)step;
+        static double time => frame * (double)step;
 
         /// <summary>True while a Start, coroutine, invoke, tween or scene load is waiting.</summary>
-        public static bool Pending => sceneToLoad != null || routines.Count > 0 || TweenRunner.Count > 0 || destroyQueue.Count > 0
+        static bool Pending => sceneToLoad != null || routines.Count > 0 || TweenRunner.Count > 0 || destroyQueue.Count > 0
             || toStart.Any(m => m.gameObject.activeInHierarchy);
 
         /// <summary>Runs frames until nothing is pending; false if the cap ran out first.</summary>
@@ -51,12 +51,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void RunFor(float seconds)
-        {
-            for (float t = 0; t < seconds; t += step) Step();
-        }
-
-        public static void Step()
+        static void Step()
         {
             foreach (MonoBehaviour m in toStart.ToArray())
             {
