@@ -38,18 +38,13 @@ namespace UnityEngine
             return clone;
         }
 
-        /// <summary>Removes the object at the end of the frame.</summary>
+        /// <summary>Removes the object at the end of the frame; only whole objects are destroyed here.</summary>
         public static void Destroy(Object obj)
         {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) Frames.destroyQueue.Add(go);
+            if (obj is GameObject go) Frames.destroyQueue.Add(go);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            Frames.kept.Add(go.transform.Root().gameObject);
-        }
+        public static void DontDestroyOnLoad(Object target) => Frames.kept.Add(((GameObject)target).transform.Root().gameObject);
     }
 
     public class GameObject : Object
