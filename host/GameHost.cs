@@ -91,16 +91,19 @@ public class GameHost
         output.Write(Screen());
     }
 
-    /// <summary>The screen as text: one line per active object under the canvas.</summary>
+    /// <summary>The canvas's UIController, or null when no game scene is loaded.</summary>
+    static UIController Ui => GameObject.FindGameObjectWithTag("Controllers")?.GetComponent<GameController>().uic;
+
+    /// <summary>The screen as text: one line per object seen under the canvas.</summary>
     public string Screen()
     {
-        var text = new StringBuilder();
         if (InMainMenu)
             return "main menu (a scene of the wider game): block, draw or fives?\n";
 
-        AudioSource music = GameObject.FindGameObjectWithTag("Controllers").GetComponent<GameController>().uic.music;
+        var text = new StringBuilder();
+        UIController ui = Ui;
         text.AppendLine(string.Format(CultureInfo.InvariantCulture, "screen {0} x {1}, music volume {2:0.#}",
-            UnityEngine.Screen.width, UnityEngine.Screen.height, music.volume));
+            UnityEngine.Screen.width, UnityEngine.Screen.height, ui.music.volume));
         foreach ((GameObject go, int depth, Button button) in OnScreen())
         {
             text.Append(' ', depth * 2);
@@ -108,7 +111,7 @@ public class GameHost
             text.Append(go.name);
             Text label = go.GetComponent<Text>();
             if (label != null) text.Append(" \"").Append(label.text.Replace("\n", " ")).Append('"');
-            if (go.GetComponent<DominoPrefabScript>() != null && go.transform.parent.name == "Table")
+            if (go.transform.parent == ui.dc.playedDominoParent.transform)
                 text.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#}) turn {2:0.#}",
                     go.transform.position.x, go.transform.position.y, go.transform.eulerAngles.z));
             text.AppendLine();
@@ -123,7 +126,7 @@ public class GameHost
     /// </summary>
     IEnumerable<(GameObject go, int depth, Button button)> OnScreen()
     {
-        GameObject canvas = GameObject.FindGameObjectWithTag("Controllers")?.GetComponent<GameController>().uic.gameObject;
+        UIController canvas = Ui;
         if (canvas == null) yield break;
         foreach (Transform panel in canvas.transform)
         {
