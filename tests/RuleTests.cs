@@ -79,7 +79,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void AStuckOpponentWithAnEmptyBoneyardEndsTheRound()
+    public void DrawingTheBoneyardEmptyWithoutAFitEndsTheRoundForEitherSide()
     {
         var p = new Play("draw", 1);
         Deal(p, "6-6 1-1", "0-0");
@@ -89,6 +89,15 @@ public class RuleTests
         Assert.True(Play.OnScreen(p.sc.gameOverPanel));
         Assert.Equal("you lose!", p.sc.winText.text);
         Assert.Equal(2, PlayerPrefs.GetInt("opponentDrawScore"));
+
+        p = new Play("draw", 8);
+        p.Tap("Auto Deal");
+        p.PlayRound();
+        Assert.Empty(p.bc.boneyardDPS);
+        Assert.True(p.gc.youPass);
+        Assert.Null(p.Outlined);
+        Assert.True(Play.OnScreen(p.sc.gameOverPanel));
+        Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
     }
 
     [Fact]
