@@ -344,8 +344,8 @@ public class DominoPrefabScript : MonoBehaviour
                     dc.numbers.Add(pos);
                     // The end being played on is left out when other ends exist, because its open
                     // number is covered by the new tile and the new tile's far number is added
-                    // instead. When it is the only end it stays in the list, and the "Top Top" and
-                    // "Bottom Bottom" cases below subtract the covered number.
+                    // instead. When it is the only end it stays in the list, and the cases below
+                    // subtract the covered number.
                     ends = new List<DominoPrefabScript>(gc.endDominoes);
                     if (ends.Count > 1)
                     {
@@ -414,17 +414,20 @@ public class DominoPrefabScript : MonoBehaviour
                             value += topNumber;
                         }
                     }
-                    // With only the first tile down, both of its numbers were counted above. For
-                    // example, with a first tile of 3-2 and a 3-5 played on "Top Top", the value
-                    // is 3 + 2 + 5 - 3 = 7.
+                    // With only the first tile down, both of its numbers were counted above, so the
+                    // one the new tile covers comes off, whether it is laid in line or, as a
+                    // double, across. For example, with a first tile of 3-2 and a 3-5 played on
+                    // "Top Top", the value is 3 + 2 + 5 - 3 = 7.
                     if (gc.playedDPS.Count == 1)
                     {
                         switch (sp.tag)
                         {
                             case "Top Top":
+                            case "Top Spinner":
                                 value -= ed.topNumber;
                                 break;
                             case "Bottom Bottom":
+                            case "Bottom Spinner":
                                 value -= ed.bottomNumber;
                                 break;
                         }

@@ -121,6 +121,21 @@ public class RuleTests
     }
 
     [Fact]
+    public void InAllFivesADoubleLaidAcrossTheOpeningTileLeavesTheHalfItCoversUncounted()
+    {
+        var p = new Play("fives", 1);
+        Deal(p, "1-1 2-0", "3-1 0-0");
+
+        p.Tap(Yours(p, 1, 1));
+        GameObject space = Assert.Single(p.Spaces);
+        Assert.Equal("Bottom Spinner", space.name);
+        Assert.Equal(5, space.GetComponent<AvailableSpaceScript>().fivesSpaceScore);
+        p.Tap(space.transform);
+
+        Assert.Equal("5", p.sc.yourScoreTopMenu.text);
+    }
+
+    [Fact]
     public void TheOpponentsPlayThatLeavesAMultipleOfFiveScoresForIt()
     {
         var p = new Play("fives", 1);
