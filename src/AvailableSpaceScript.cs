@@ -90,7 +90,7 @@ public class AvailableSpaceScript : MonoBehaviour
     }
 
         /// <summary>
-        /// The player taps this space while a tile is chosen. The tile is placed here, scored, and
+        /// The player taps this space while a tile is chosen. The tile is scored, placed here, and
         /// all space markers are hidden.
         /// </summary>
         public void SpaceClickedOn()
@@ -103,10 +103,10 @@ public class AvailableSpaceScript : MonoBehaviour
         {
             if (playerDomino.chosenDomino)
             {
-                playerDomino.PlaceDominoOnTable();
-                // Scoring runs after placement, using whatever fivesSpaceScore holds at that
-                // moment.
+                // Scoring runs before placement, which may end the round, using the count that
+                // ShowPossibleNumbers left in fivesSpaceScore.
                 CheckAndAddScore();
+                playerDomino.PlaceDominoOnTable();
                 StartCoroutine(sc.AnimateFivesNumbers(true));
                 StartCoroutine(sc.ReturnFivesScorePopup(3f));
                 dc.TurnOffAvailableSpaces();

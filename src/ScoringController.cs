@@ -578,8 +578,9 @@ public class ScoringController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows a "+ score" panel that flies to the scoring side's top menu number and fades out, then
-    /// counts that number up.
+    /// Stores the scoring side's new fives total at once, so that a round ending straight after
+    /// the play adds its points to it; then shows a "+ score" panel that flies to that side's top
+    /// menu number and fades out, and counts that number up.
     /// </summary>
     public void FivesScore(int score, bool you)
     {
@@ -588,6 +589,7 @@ public class ScoringController : MonoBehaviour
         if (you)
         {
             vec = yourScoreTopMenu.transform.position;
+            PlayerPrefs.SetInt("yourFivesScore", PlayerPrefs.GetInt("yourFivesScore") + score);
             // This overwrites the shared fields. ReturnFivesScorePopup reads them 3 s later, so it
             // resets whichever panel was chosen last.
             fivesScorePanel = fivesScorePanelYou;
@@ -596,6 +598,7 @@ public class ScoringController : MonoBehaviour
         if (!you)
         {
             vec = opponentScoreTopMenu.transform.position;
+            PlayerPrefs.SetInt("opponentFivesScore", PlayerPrefs.GetInt("opponentFivesScore") + score);
             fivesScorePanel = fivesScorePanelOpp;
             fivesScorePanelText = fivesScorePanelOppText;
         }
@@ -650,10 +653,6 @@ public class ScoringController : MonoBehaviour
 
                 yourScoreTopMenuInt = i;
             }
-
-            // The fives total is saved as soon as the count finishes, during the round, not only
-            // at game over.
-            PlayerPrefs.SetInt("yourFivesScore", yourScoreTopMenuInt);
         }
 
         int oppCount = opponentScoreTopMenuInt;
@@ -666,8 +665,6 @@ public class ScoringController : MonoBehaviour
 
                 opponentScoreTopMenuInt = i;
             }
-
-            PlayerPrefs.SetInt("opponentFivesScore", opponentScoreTopMenuInt);
         }
     }
 

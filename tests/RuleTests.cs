@@ -136,6 +136,27 @@ public class RuleTests
     }
 
     [Fact]
+    public void InAllFivesTheLastTileLaidScoresFivesAndTheRoundsPointsAddToThat()
+    {
+        var p = new Play("fives", 1);
+        Deal(p, "6-0", "6-5 3-3");
+        p.PlayTile(Yours(p, 6, 0));
+
+        Assert.Equal("you win!", p.sc.winText.text);
+        Assert.Equal("10", p.sc.yourScoreTotal.text);
+        Assert.Equal(10, PlayerPrefs.GetInt("yourFivesScore"));
+
+        p = new Play("fives", 1);
+        Deal(p, "6-6 5-2", "6-3");
+        p.PlayTile(Yours(p, 6, 6));
+
+        Assert.Equal("you lose!", p.sc.winText.text);
+        Assert.Equal("15", p.sc.opponentScoreTopMenu.text);
+        Assert.Equal("20", p.sc.opponentScoreTotal.text);
+        Assert.Equal(20, PlayerPrefs.GetInt("opponentFivesScore"));
+    }
+
+    [Fact]
     public void TheOpponentsPlayThatLeavesAMultipleOfFiveScoresForIt()
     {
         var p = new Play("fives", 1);
