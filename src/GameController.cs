@@ -747,7 +747,7 @@ public class GameController : MonoBehaviour
         // shrinks back by the same amount after a 0.5 s delay. Both targets are worked out from
         // the scale before either tween starts.
         currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x + 0.1f, currentDomino.transform.localScale.y + 0.1f, currentDomino.transform.localScale.z + 0.1f), 0.5f);
-        currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x - 0.1f, currentDomino.transform.localScale.y - 0.1f, currentDomino.transform.localScale.z - 0.1f), 0.5f).SetDelay(0.5f);
+        currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x, currentDomino.transform.localScale.y, currentDomino.transform.localScale.z), 0.5f).SetDelay(0.5f);
         // The second argument true keeps the tile's world position when it is re-parented to the
         // opponent hand.
         currentDomino.transform.SetParent(dc.opponentHandParent.transform, true);

@@ -52,6 +52,7 @@ public class JobTests
         Assert.All(chosen, d => Assert.True(d.bar.activeSelf && d.topNumbers[d.topNumber].activeSelf));
         Assert.All(chosen, d => Assert.Equal(p.gc.dc.yourHandParent.transform, d.transform.parent));
         Assert.Equal(7, p.gc.opponentDominoDPS.Count + p.gc.playedDPS.Count);
+        Assert.All(p.gc.opponentDominoDPS, d => Assert.Equal(chosen[0].transform.localScale, d.transform.localScale));
         Assert.Equal(14, p.bc.boneyardDPS.Count);
         Assert.False(Play.OnScreen(p.bc.BoneyardPanel));
         Assert.Single(p.gc.playedDPS);
