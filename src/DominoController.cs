@@ -329,7 +329,7 @@ public class DominoController : MonoBehaviour
                                 if (pds.topIsDown)
                                 {
                                     pds.spinnerLeft.SetActive(true);
-                                    pds.CheckOutOfBounds(pds.rightBoundaryChecker);
+                                    pds.CheckOutOfBounds(pds.leftBoundaryChecker);
                                     if (pds.outRight)
                                     {
                                         pds.spinnerLeft.SetActive(false);

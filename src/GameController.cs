@@ -261,13 +261,13 @@ public class GameController : MonoBehaviour
                             // because each call overwrites the flags from the last one.
                             DPS.CheckOutOfBounds(DPS.spinnerLeft.transform);
 
-                            if(DPS.outRight == false)
+                            if(DPS.outLeft == false)
                             {
                                 dc.targetLocation = DPS.spinnerLeft.transform;
                                 break;
                             }
 
-                            if(DPS.outRight == true)
+                            if(DPS.outLeft == true)
                             {
                                 dc.targetLocation = DPS.topTop.transform;
                                 break;
@@ -278,13 +278,13 @@ public class GameController : MonoBehaviour
                         {
                             DPS.CheckOutOfBounds(DPS.spinnerLeft.transform);
 
-                            if(DPS.outLeft == false)
+                            if(DPS.outRight == false)
                             {
                                 dc.targetLocation = DPS.spinnerLeft.transform;
                                 break;
                             }
 
-                            if(DPS.outLeft)
+                            if(DPS.outRight)
                             {
                                 dc.targetLocation = DPS.topTop.transform;
                                 break;

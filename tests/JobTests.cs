@@ -337,5 +337,32 @@ public class JobTests
         Assert.DoesNotContain(end.bottomBottom, corners);
         Vector3 checker = end.bottomBoundaryChecker.position;
         Assert.True(checker.x < -480 || checker.x > 480 || checker.y > 800 || checker.y < -600);
+
+        // A double at the right edge, top down and right side taken: its free side would leave
+        // the table, so you are offered its ends instead.
+        p = new Play("draw", 5);
+        p.Tap("Auto Deal");
+        DominoPrefabScript dbl = null;
+        for (int i = 0; i < 40 && dbl == null; i++)
+        {
+            p.PlayRound(1);
+            dbl = p.gc.endDominoes.FirstOrDefault(e => e.doubleDotsBool && e.topIsDown && e.rightSpinnerConnected && !e.leftSpinnerConnected
+                && p.Outlined != null && (p.Outlined.topNumber == e.topNumber || p.Outlined.bottomNumber == e.topNumber));
+        }
+        Assert.True(dbl.spinnerLeft.transform.position.x > 480);
+        p.Tap(p.Outlined);
+        Assert.Equal(new[] { dbl.topTop, dbl.bottomBottom }, p.Spaces);
+
+        // So is the opponent, with a double at the left edge, top up and right side taken.
+        p = new Play("draw", 7);
+        p.Tap("Auto Deal");
+        dbl = null;
+        for (int i = 0; i < 40 && (dbl == null || !dbl.leftSpinnerConnected); i++)
+        {
+            p.PlayRound(1);
+            dbl ??= p.gc.endDominoes.FirstOrDefault(e => e.doubleDotsBool && e.topIsUp && e.rightSpinnerConnected && !e.leftSpinnerConnected
+                && e.spinnerLeft.transform.position.x < -480);
+        }
+        Assert.True(dbl.topConnected);
     }
 }
