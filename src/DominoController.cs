@@ -400,7 +400,7 @@ public class DominoController : MonoBehaviour
                                 {
                                     pds.spinnerRight.SetActive(true);
                                     pds.CheckOutOfBounds(pds.spinnerRight.transform);
-                                    if (pds.outTop)
+                                    if (pds.outBottom)
                                     {
                                         pds.spinnerRight.SetActive(false);
                                         pds.topTop.SetActive(true);
