@@ -452,11 +452,11 @@ public class DominoPrefabScript : MonoBehaviour
             {
                 if (e.topConnected)
                 {
-                    fivesNo += bottomNumber;
+                    fivesNo += e.bottomNumber;
                 }
                 if (e.bottomConnected)
                 {
-                    fivesNo += topNumber;
+                    fivesNo += e.topNumber;
                 }
             }
         }
