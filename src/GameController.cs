@@ -226,13 +226,15 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Picks the anchor where highestOpponentDomino will be placed and stores it in
     /// dc.targetLocation. The first end that sets a target and breaks wins. If no direct target is
-    /// set, one anchor is drawn at random from targetCluster.
+    /// set, one anchor is drawn at random from targetCluster; if no corner is left in it either, the
+    /// tile goes on the straight end that was out of bounds.
     /// </summary>
     public void SetTargetLocation()
     {
         dc.targetLocation = null;
 
         List<Transform> targetCluster = new List<Transform>();
+        Transform straightEnd = null;
         foreach (DominoPrefabScript DPS in endDominoes)
         {
             // Check if DD domino is open at ends - by placing on closer one; else, go to middle. Don't need to use outside boundary checker as DD domino placed at middle will reach end of table (certainly play position upwards)
@@ -450,6 +452,7 @@ public class GameController : MonoBehaviour
                                 // remove any corner that would also leave the table.
                                 targetCluster.Add(DPS.topRight.transform);
                                 targetCluster.Add(DPS.topLeft.transform);
+                                straightEnd = DPS.topTop.transform;
                             }
 
                             DPS.CheckOutOfBounds(DPS.rightBoundaryChecker);
@@ -515,6 +518,7 @@ public class GameController : MonoBehaviour
                             {
                                 targetCluster.Add(DPS.bottomRight.transform);
                                 targetCluster.Add(DPS.bottomLeft.transform);
+                                straightEnd = DPS.bottomBottom.transform;
                             }
 
                             DPS.CheckOutOfBounds(DPS.leftBoundaryChecker);
@@ -543,9 +547,10 @@ public class GameController : MonoBehaviour
         }
 
         // The random choice runs only when no end set a direct target. For example, with two
-        // corners left in targetCluster, each is chosen half the time.
+        // corners left in targetCluster, each is chosen half the time. With none left, the tile
+        // goes on the straight end, past the edge as it is.
         if (dc.targetLocation == null)
-            dc.targetLocation = targetCluster[UnityEngine.Random.Range(0, targetCluster.Count)];
+            dc.targetLocation = targetCluster.Count > 0 ? targetCluster[UnityEngine.Random.Range(0, targetCluster.Count)] : straightEnd;
     }
 
     /// <summary>
