@@ -274,14 +274,14 @@ public class DominoController : MonoBehaviour
                                     };
                                     //Check whether left bottom, top reduced
                                     pds.CheckOutOfBounds(pds.leftBoundaryChecker);
-                                    if (pds.outTop && pds.topIsRight || pds.outBottom && pds.topIsLeft || pds.outRight && pds.topIsUp || pds.outLeft && pds.topIsDown)
+                                    if (pds.outTop && pds.topIsRight || pds.outBottom && pds.topIsLeft || pds.outRight && pds.topIsDown || pds.outLeft && pds.topIsUp)
                                     {
                                         pds.bottomLeft.SetActive(false);
                                         pds.topLeft.SetActive(false);
                                     }
                                     //Check whether right bottom, top reduced
                                     pds.CheckOutOfBounds(pds.rightBoundaryChecker);
-                                    if (pds.outTop && pds.topIsLeft || pds.outBottom && pds.topIsRight || pds.outRight && pds.topIsDown || pds.outLeft && pds.topIsUp)
+                                    if (pds.outTop && pds.topIsLeft || pds.outBottom && pds.topIsRight || pds.outRight && pds.topIsUp || pds.outLeft && pds.topIsDown)
                                     {
                                         pds.bottomRight.SetActive(false);
                                         pds.topRight.SetActive(false);

@@ -523,7 +523,7 @@ public class GameController : MonoBehaviour
 
                             DPS.CheckOutOfBounds(DPS.leftBoundaryChecker);
                             if ((DPS.outTop == true && DPS.topIsRight) || (DPS.outBottom == true && DPS.topIsLeft)
-                                || (DPS.outRight == true && DPS.topIsUp) || (DPS.outLeft == true && DPS.topIsDown))
+                                || (DPS.outRight == true && DPS.topIsDown) || (DPS.outLeft == true && DPS.topIsUp))
                             {
                                 if (targetCluster.Contains(DPS.bottomLeft.transform))
                                     targetCluster.Remove(DPS.bottomLeft.transform);
@@ -533,7 +533,7 @@ public class GameController : MonoBehaviour
 
                             DPS.CheckOutOfBounds(DPS.rightBoundaryChecker);
                             if ((DPS.outTop == true && DPS.topIsLeft) || (DPS.outBottom == true && DPS.topIsRight)
-                                || (DPS.outRight == true && DPS.topIsDown) || (DPS.outLeft == true && DPS.topIsUp))
+                                || (DPS.outRight == true && DPS.topIsUp) || (DPS.outLeft == true && DPS.topIsDown))
                             {
                                 if (targetCluster.Contains(DPS.bottomRight.transform))
                                     targetCluster.Remove(DPS.bottomRight.transform);
