@@ -235,6 +235,12 @@ public class DominoPrefabScript : MonoBehaviour
                     // 0.5 second move and rotate tweens have finished.
                     SetDominoOrientation(); //The domino now has no other dominoes that it has connectors with so this works out exctly how the domino is placed on the table (up,down,left,right) This is used to figure out its position on the table relative to other dominoes
                     gc.endDominoes.Add(this); //Adds this domino to a list of ends that are present on the table which are the ones that can be played on
+                    // An opening double is the spinner, as when the opponent opens.
+                    if (doubleDotsBool && gc.spinnerPlayed == false)
+                    {
+                        gc.spinnerPlayed = true;
+                        spinner = true;
+                    }
                     gc.firstDominoPlayed = true; //Update which state the game is in. If its the first domino moved nad layed or not.
                     dc.TurnOffAvailableSpaces(); //Turn off all the highlighting of other empty spaces
 
@@ -355,8 +361,9 @@ public class DominoPrefabScript : MonoBehaviour
                     foreach (var e in ends)
                     {
                         // A non-double counts only its unjoined halves. A double counts both
-                        // halves, and spinnerValue keeps the sum of the last double seen, for the
-                        // subtraction further down.
+                        // halves until both its sides are joined (the spinner stays an end then
+                        // for its top and bottom alone), and spinnerValue keeps the sum of the
+                        // last double seen, for the subtraction further down.
                         if (!e.doubleDotsBool)
                         {
                             if (!e.topConnected)
@@ -368,7 +375,7 @@ public class DominoPrefabScript : MonoBehaviour
                                 value += e.bottomNumber;
                             }
                         }
-                        if (e.doubleDotsBool)
+                        if (e.doubleDotsBool && !(e.leftSpinnerConnected && e.rightSpinnerConnected))
                         {
                             spinnerValue = (e.bottomNumber + e.topNumber);
                             value += (e.bottomNumber + e.topNumber);
@@ -933,17 +940,17 @@ public class DominoPrefabScript : MonoBehaviour
         gc.endDominoes.Add(this);
 
 
-        // A double stops being an end once both of its sides are joined. It becomes a spinner only
-        // when all four connectors are joined.
+        // A double stops being an end once both of its sides are joined. The spinner keeps its
+        // flag and is added back below while its top or bottom is open.
         if (script.doubleDotsBool) //if its the first domino to be played so therefore a spinner in itself then there will be slightly different locations off ends because the spinner is the only one can have a domino played on all sides whereas double dots dominoes that are not the first one to be played cannot be played on all sides
         {
-            script.spinner = script.topConnected && script.bottomConnected && script.leftSpinnerConnected && script.rightSpinnerConnected;
-            if (script.spinner)
+            bool allConnected = script.topConnected && script.bottomConnected && script.leftSpinnerConnected && script.rightSpinnerConnected;
+            if (allConnected)
             {
                 gc.endDominoes.Remove(script);
                 script.endDomino = false;
             }
-            if (!script.spinner && script.leftSpinnerConnected && script.rightSpinnerConnected)
+            if (!allConnected && script.leftSpinnerConnected && script.rightSpinnerConnected)
             {
                 gc.endDominoes.Remove(script);
                 script.endDomino = false;

@@ -701,9 +701,10 @@ public class ScoringController : MonoBehaviour
                 }
             }
 
-            if (dps.doubleDotsBool)
+            if (dps.doubleDotsBool && !(dps.leftSpinnerConnected && dps.rightSpinnerConnected))
             {
-                // A double counts both halves. diag keeps only the last double met in the loop.
+                // A double counts both halves until both its sides are joined. diag keeps only
+                // the last double met in the loop.
                 diag = dps.bottomNumber + dps.topNumber;
                 scorae += diag;
             }

@@ -96,6 +96,23 @@ public class JobTests
         Transform matching = tile.topNumber == end.topNumber || tile.topNumber == end.bottomNumber ? tile.top : tile.bottom;
         Transform other = matching == tile.top ? tile.bottom : tile.top;
         Assert.True(Distance(matching, end.transform) < Distance(other, end.transform));
+
+        // Once both sides of the opening double are taken, its top and bottom are offered, whoever
+        // opened: the opponent in block 37, you in block 33.
+        foreach (int seed in new[] { 37, 33 })
+        {
+            p = new Play("block", seed);
+            p.Tap("Auto Deal");
+            DominoPrefabScript opening = null;
+            for (int i = 0; i < 10 && opening == null; i++)
+            {
+                p.PlayRound(1);
+                opening = p.gc.playedDPS.FirstOrDefault(d => d.doubleDotsBool && d.leftSpinnerConnected && d.rightSpinnerConnected && p.gc.playedDPS[0] == d
+                    && p.Outlined != null && (p.Outlined.topNumber == d.topNumber || p.Outlined.bottomNumber == d.topNumber));
+            }
+            p.Tap(p.Outlined);
+            Assert.Equal(new[] { opening.topTop, opening.bottomBottom }, p.Spaces);
+        }
     }
 
     [Fact]
@@ -303,7 +320,7 @@ public class JobTests
     [Fact]
     public void TheTableShrinksAndStaysCentredAndNearABoundaryOffersTheCornerSpaces()
     {
-        var p = new Play("draw", 4);
+        var p = new Play("draw", 1);
         p.Tap("Auto Deal");
         Transform table = p.gc.dc.playedDominoParent.transform;
         GameObject[] corners = null;

@@ -233,7 +233,7 @@ public class RuleTests
     [Fact]
     public void InDrawTheGameOverPanelLeavesTheLosersTotalAndCountsTheWinnersUpToTheStoredOne()
     {
-        var p = new Play("draw", 33, Play.Prefs("yourDrawScore=20\nopponentDrawScore=30\n"));
+        var p = new Play("draw", 8, Play.Prefs("yourDrawScore=20\nopponentDrawScore=30\n"));
         p.Tap("Auto Deal");
         p.PlayRound();
 
@@ -249,7 +249,7 @@ public class RuleTests
     [Fact]
     public void WhenTheOpponentLaysItsLastTileTheRoundEndsOnceAndNoTurnFollows()
     {
-        var p = new Play("block", 6);
+        var p = new Play("block", 12);
         p.Tap("Auto Deal");
         p.PlayRound();
 
