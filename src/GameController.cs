@@ -794,12 +794,12 @@ public class GameController : MonoBehaviour
         Vector3 newTopPos = dc.startingPos.position;
         Vector3 newBottomPos = dc.startingPos.position;
 
-        // The plus and minus 1000 values are sentinels, so the first tile always replaces them.
-        // Tiles beyond that range on an axis would never be picked.
-        Vector3 left = new Vector3(1000,0,0);
-        Vector3 right = new Vector3(-1000,0,0);
-        Vector3 top = new Vector3(0,-1000,0);
-        Vector3 bottom = new Vector3(0,1000,0);
+        // The largest and smallest floats are sentinels, so the first tile always replaces them,
+        // wherever the tiles lie.
+        Vector3 left = new Vector3(float.MaxValue,0,0);
+        Vector3 right = new Vector3(float.MinValue,0,0);
+        Vector3 top = new Vector3(0,float.MinValue,0);
+        Vector3 bottom = new Vector3(0,float.MaxValue,0);
 
         // Find leftmost, rightmost, topmost and bottommost dominoes in play
         foreach (RectTransform domino in dc.playedDominoParent.transform)
