@@ -938,7 +938,7 @@ public class GameController : MonoBehaviour
     {
         startingPanel.transform.DOMove(bc.offScreenPosition.transform.position, 1.5f).SetEase(Ease.InOutExpo);
         yield return new WaitForSeconds(1f);
-        AutoDealDominoesButton();
+        StartCoroutine(AutoDealDominoesButton());
     }
 
     public void AutoDealButton()
