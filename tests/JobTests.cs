@@ -98,10 +98,10 @@ public class JobTests
         Assert.True(Distance(matching, end.transform) < Distance(other, end.transform));
 
         // Once both sides of the opening double are taken, its top and bottom are offered, whoever
-        // opened: the opponent in block 37, you in block 33.
-        foreach (int seed in new[] { 37, 33 })
+        // opened: you in fives 33, the opponent in fives 37.
+        foreach (int seed in new[] { 33, 37 })
         {
-            p = new Play("block", seed);
+            p = new Play("fives", seed);
             p.Tap("Auto Deal");
             DominoPrefabScript opening = null;
             for (int i = 0; i < 10 && opening == null; i++)
@@ -113,6 +113,10 @@ public class JobTests
             p.Tap(p.Outlined);
             Assert.Equal(new[] { opening.topTop, opening.bottomBottom }, p.Spaces);
         }
+        // The 6-0 goes on top of the 6-6; a 3-0 on it leaves 1 + 1 + 3, the double adding nothing.
+        p.Tap(p.Spaces[0].transform);
+        p.Tap(p.gc.yourDominoDPS.Single(d => d.topNumber == 3 && d.bottomNumber == 0));
+        Assert.Equal(5, Assert.Single(p.Spaces).GetComponent<AvailableSpaceScript>().fivesSpaceScore);
     }
 
     [Fact]
