@@ -103,13 +103,7 @@ public class JobTests
         {
             p = new Play("fives", seed);
             p.Tap("Auto Deal");
-            DominoPrefabScript opening = null;
-            for (int i = 0; i < 10 && opening == null; i++)
-            {
-                p.PlayRound(1);
-                opening = p.gc.playedDPS.FirstOrDefault(d => d.doubleDotsBool && d.leftSpinnerConnected && d.rightSpinnerConnected && p.gc.playedDPS[0] == d
-                    && p.Outlined != null && (p.Outlined.topNumber == d.topNumber || p.Outlined.bottomNumber == d.topNumber));
-            }
+            DominoPrefabScript opening = p.PlayUntil(d => d == p.gc.playedDPS[0] && d.doubleDotsBool && d.leftSpinnerConnected && d.rightSpinnerConnected && p.OutlinedFits(d));
             p.Tap(p.Outlined);
             Assert.Equal(new[] { opening.topTop, opening.bottomBottom }, p.Spaces);
         }
@@ -363,13 +357,7 @@ public class JobTests
         // the table, so you are offered its ends instead.
         p = new Play("draw", 5);
         p.Tap("Auto Deal");
-        DominoPrefabScript dbl = null;
-        for (int i = 0; i < 40 && dbl == null; i++)
-        {
-            p.PlayRound(1);
-            dbl = p.gc.endDominoes.FirstOrDefault(e => e.doubleDotsBool && e.topIsDown && e.rightSpinnerConnected && !e.leftSpinnerConnected
-                && p.Outlined != null && (p.Outlined.topNumber == e.topNumber || p.Outlined.bottomNumber == e.topNumber));
-        }
+        DominoPrefabScript dbl = p.PlayUntil(d => d.doubleDotsBool && d.topIsDown && d.rightSpinnerConnected && !d.leftSpinnerConnected && p.OutlinedFits(d));
         Assert.True(dbl.spinnerLeft.transform.position.x > 480);
         p.Tap(p.Outlined);
         Assert.Equal(new[] { dbl.topTop, dbl.bottomBottom }, p.Spaces);
@@ -377,13 +365,8 @@ public class JobTests
         // So is the opponent, with a double at the left edge, top up and right side taken.
         p = new Play("draw", 7);
         p.Tap("Auto Deal");
-        dbl = null;
-        for (int i = 0; i < 40 && (dbl == null || !dbl.leftSpinnerConnected); i++)
-        {
-            p.PlayRound(1);
-            dbl ??= p.gc.endDominoes.FirstOrDefault(e => e.doubleDotsBool && e.topIsUp && e.rightSpinnerConnected && !e.leftSpinnerConnected
-                && e.spinnerLeft.transform.position.x < -480);
-        }
+        dbl = p.PlayUntil(d => d.doubleDotsBool && d.topIsUp && d.rightSpinnerConnected && !d.leftSpinnerConnected && d.spinnerLeft.transform.position.x < -480);
+        p.PlayUntil(d => d == dbl && d.leftSpinnerConnected);
         Assert.True(dbl.topConnected);
     }
 }

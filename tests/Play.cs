@@ -73,6 +73,21 @@ public class Play
         else Tap(tile);
     }
 
+    /// <summary>Plays on a step at a time until a tile on the table meets the condition; returns it.</summary>
+    public DominoPrefabScript PlayUntil(Func<DominoPrefabScript, bool> condition)
+    {
+        DominoPrefabScript found = null;
+        for (int i = 0; i < 40 && found == null; i++)
+        {
+            PlayRound(1);
+            found = gc.playedDPS.FirstOrDefault(condition);
+        }
+        return found;
+    }
+
+    /// <summary>Whether the outlined tile has the double's number.</summary>
+    public bool OutlinedFits(DominoPrefabScript end) => Outlined != null && (Outlined.topNumber == end.topNumber || Outlined.bottomNumber == end.topNumber);
+
     /// <summary>Plays on as a player would until the game over panel comes or the steps run out.</summary>
     public void PlayRound(int steps = 80)
     {
