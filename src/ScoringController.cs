@@ -674,15 +674,15 @@ public class ScoringController : MonoBehaviour
     /// </summary>
     public void CheckOppScoresFives()
     {
-        int scorae = 0;
-        int diag = 0;
+        int score = 0;
+        int spinnerValue = 0;
 
-        DominoPrefabScript newDomPS = dc.targetLocation.parent.GetComponent<DominoPrefabScript>();
+        DominoPrefabScript targetDomPS = dc.targetLocation.parent.GetComponent<DominoPrefabScript>();
         List<DominoPrefabScript> endDoms = new List<DominoPrefabScript>(gc.endDominoes);
 
         if (endDoms.Count > 1)
         {
-            endDoms.Remove(newDomPS);
+            endDoms.Remove(targetDomPS);
         }
 
         foreach (DominoPrefabScript dps in gc.endDominoes)
@@ -692,67 +692,67 @@ public class ScoringController : MonoBehaviour
             {
                 if (!dps.topConnected)
                 {
-                    scorae += dps.topNumber;
+                    score += dps.topNumber;
                 }
 
                 if (!dps.bottomConnected)
                 {
-                    scorae += dps.bottomNumber;
+                    score += dps.bottomNumber;
                 }
             }
 
             if (dps.doubleDotsBool && !(dps.leftSpinnerConnected && dps.rightSpinnerConnected))
             {
-                // A double counts both halves until both its sides are joined. diag keeps only
-                // the last double met in the loop.
-                diag = dps.bottomNumber + dps.topNumber;
-                scorae += diag;
+                // A double counts both halves until both its sides are joined. spinnerValue keeps
+                // only the last double met in the loop.
+                spinnerValue = dps.bottomNumber + dps.topNumber;
+                score += spinnerValue;
             }
         }
 
-        if (newDomPS.doubleDotsBool && dc.playedDominoes.Count > 1)
+        if (targetDomPS.doubleDotsBool && dc.playedDominoes.Count > 1)
         {
             // Removes half of the last double seen. For example, a 4-4 contributes 8 above, and 4
             // is taken off here.
-            scorae -= diag / 2;
+            score -= spinnerValue / 2;
         }
 
-        if (!newDomPS.doubleDotsBool)
+        if (!targetDomPS.doubleDotsBool)
         {
-            if (!newDomPS.topConnected)
+            if (!targetDomPS.topConnected)
             {
-                // When the played tile's open half matches highestOpponentDomino, the other half
-                // of that domino is added.
-                if (gc.highestOpponentDomino.topNumber == newDomPS.topNumber)
+                // When the open half of the tile played on matches highestOpponentDomino, the
+                // other half of that domino is added.
+                if (gc.highestOpponentDomino.topNumber == targetDomPS.topNumber)
                 {
-                    scorae += gc.highestOpponentDomino.bottomNumber;
+                    score += gc.highestOpponentDomino.bottomNumber;
                 }
-                else if (gc.highestOpponentDomino.bottomNumber == newDomPS.topNumber)
+                else if (gc.highestOpponentDomino.bottomNumber == targetDomPS.topNumber)
                 {
-                    scorae += gc.highestOpponentDomino.topNumber;
+                    score += gc.highestOpponentDomino.topNumber;
                 }
             }
 
-            if (!newDomPS.bottomConnected)
+            if (!targetDomPS.bottomConnected)
             {
-                if (gc.highestOpponentDomino.topNumber == newDomPS.bottomNumber)
+                if (gc.highestOpponentDomino.topNumber == targetDomPS.bottomNumber)
                 {
-                    scorae += gc.highestOpponentDomino.bottomNumber;
+                    score += gc.highestOpponentDomino.bottomNumber;
                 }
-                else if (gc.highestOpponentDomino.bottomNumber == newDomPS.bottomNumber)
+                else if (gc.highestOpponentDomino.bottomNumber == targetDomPS.bottomNumber)
                 {
-                    scorae += gc.highestOpponentDomino.topNumber;
+                    score += gc.highestOpponentDomino.topNumber;
                 }
             }
         }
 
         // A sum of 0 would also divide by five, so it is excluded. Only sums like 5, 10 or 15
         // score.
-        if (scorae % 5 == 0 && scorae != 0)
+        if (score % 5 == 0 && score != 0)
         {
             // This must be set before FivesScore, because the count-up coroutine reads the field.
-            fivesScoreNo = scorae;
-            FivesScore(scorae, false);
+            fivesScoreNo = score;
+            FivesScore(score, false);
         }
     }
 }
