@@ -678,12 +678,6 @@ public class ScoringController : MonoBehaviour
         int spinnerValue = 0;
 
         DominoPrefabScript targetDomPS = dc.targetLocation.parent.GetComponent<DominoPrefabScript>();
-        List<DominoPrefabScript> endDoms = new List<DominoPrefabScript>(gc.endDominoes);
-
-        if (endDoms.Count > 1)
-        {
-            endDoms.Remove(targetDomPS);
-        }
 
         foreach (DominoPrefabScript dps in gc.endDominoes)
         {
