@@ -409,9 +409,7 @@ public class ScoringController : MonoBehaviour
     {
         yield return new WaitForSeconds(2.0f);
 
-        // This local shadows the yourCount field, which holds the pip count and not the running
-        // total.
-        int yourCount = yourTotalScore;
+        int yourStart = yourTotalScore;
         int oppscore = 0;
         int yourscore = 0;
 
@@ -437,7 +435,7 @@ public class ScoringController : MonoBehaviour
         {
             // The upper bound is inclusive, so the label ends on total plus points. For example,
             // 40 plus 15 shows 40 through 55.
-            for (int i = yourCount; i < yourCount + oppscore + 1; i++)
+            for (int i = yourStart; i < yourStart + oppscore + 1; i++)
             {
                 yourScoreTotal.text = i.ToString();
                 // A 0.001 s wait resumes on the next frame, so the count advances about one point
@@ -446,10 +444,10 @@ public class ScoringController : MonoBehaviour
             }
         }
 
-        int oppCount = opponentTotalScore;
+        int oppStart = opponentTotalScore;
         if (!youWin)
         {
-            for (int i = oppCount; i < oppCount + yourscore + 1; i++)
+            for (int i = oppStart; i < oppStart + yourscore + 1; i++)
             {
                 opponentScoreTotal.text = i.ToString();
                 yield return new WaitForSeconds(0.001f);
@@ -640,13 +638,13 @@ public class ScoringController : MonoBehaviour
         // This starts after 1.5 s, partway through the 2 s flight to the top menu.
         yield return new WaitForSeconds(1.5f);
 
-        int yourCount = yourScoreTopMenuInt;
+        int yourStart = yourScoreTopMenuInt;
         int i;
         if (you)
         {
             // The upper bound is inclusive. Starting from 40 with fivesScoreNo 10, the label shows
             // 40 through 50 and ends with yourScoreTopMenuInt at 50.
-            for (i = yourCount; i < yourCount + fivesScoreNo + 1; i++)
+            for (i = yourStart; i < yourStart + fivesScoreNo + 1; i++)
             {
                 yourScoreTopMenu.text = i.ToString();
                 yield return new WaitForSeconds(0.001f);
@@ -655,10 +653,10 @@ public class ScoringController : MonoBehaviour
             }
         }
 
-        int oppCount = opponentScoreTopMenuInt;
+        int oppStart = opponentScoreTopMenuInt;
         if (!you)
         {
-            for (i = oppCount; i < oppCount + fivesScoreNo + 1; i++)
+            for (i = oppStart; i < oppStart + fivesScoreNo + 1; i++)
             {
                 opponentScoreTopMenu.text = i.ToString();
                 yield return new WaitForSeconds(0.001f);
