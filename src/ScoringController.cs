@@ -570,8 +570,7 @@ public class ScoringController : MonoBehaviour
     {
         // Alpha is forced to 1 first so the fade always runs from opaque to clear, whatever the
         // panel's previous alpha was.
-        Image colorMe = fadePanel.GetComponent<Image>();
-        colorMe.color = new Color(colorMe.color.r, colorMe.color.g, colorMe.color.b, 1);
+        fadePanel.color = new Color(fadePanel.color.r, fadePanel.color.g, fadePanel.color.b, 1);
         fadePanel.DOFade(0, 2);
     }
 
@@ -625,8 +624,7 @@ public class ScoringController : MonoBehaviour
         Image im = fivesScorePanel.GetComponent<Image>();
         im.color = new Color(im.color.r, im.color.g, im.color.b, 1);
 
-        Text te = fivesScorePanelText;
-        te.color = new Color(te.color.r, te.color.g, te.color.b, 1);
+        fivesScorePanelText.color = new Color(fivesScorePanelText.color.r, fivesScorePanelText.color.g, fivesScorePanelText.color.b, 1);
 
         // A scale of zero hides the panel until the next DOScale grows it again.
         fivesScorePanel.transform.localScale = Vector3.zero;
