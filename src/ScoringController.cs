@@ -581,11 +581,11 @@ public class ScoringController : MonoBehaviour
     /// </summary>
     public void FivesScore(int score, bool you)
     {
-        Vector3 vec = new Vector3();
+        Vector3 topMenuPosition = new Vector3();
 
         if (you)
         {
-            vec = yourScoreTopMenu.transform.position;
+            topMenuPosition = yourScoreTopMenu.transform.position;
             PlayerPrefs.SetInt("yourFivesScore", PlayerPrefs.GetInt("yourFivesScore") + score);
             // This overwrites the shared fields. ReturnFivesScorePopup reads them 3 s later, so it
             // resets whichever panel was chosen last.
@@ -594,7 +594,7 @@ public class ScoringController : MonoBehaviour
         }
         if (!you)
         {
-            vec = opponentScoreTopMenu.transform.position;
+            topMenuPosition = opponentScoreTopMenu.transform.position;
             PlayerPrefs.SetInt("opponentFivesScore", PlayerPrefs.GetInt("opponentFivesScore") + score);
             fivesScorePanel = fivesScorePanelOpp;
             fivesScorePanelText = fivesScorePanelOppText;
@@ -604,7 +604,7 @@ public class ScoringController : MonoBehaviour
 
         fivesScorePanel.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.5f).SetEase(Ease.InOutExpo);
         fivesScorePanel.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f).SetDelay(0.25f).SetEase(Ease.InOutExpo);
-        fivesScorePanel.transform.DOMove(vec, 2f).SetEase(Ease.InOutExpo);
+        fivesScorePanel.transform.DOMove(topMenuPosition, 2f).SetEase(Ease.InOutExpo);
 
         fivesScorePanel.GetComponent<Image>().DOFade(0, 1.5f).SetDelay(1f);
         fivesScorePanelText.DOFade(0, 1.5f).SetDelay(1f);
