@@ -346,8 +346,8 @@ public class DominoPrefabScript : MonoBehaviour
                 if (sp.activeSelf)
                 {
                     int spinnerValue = 0;
-                    GameObject pos = Instantiate(possibleNumberPrefab, sp.transform.position, Quaternion.identity, sp.transform);
-                    dc.numbers.Add(pos);
+                    GameObject number = Instantiate(possibleNumberPrefab, sp.transform.position, Quaternion.identity, sp.transform);
+                    dc.numbers.Add(number);
                     // The end being played on is left out when other ends exist, because its open
                     // number is covered by the new tile and the new tile's far number is added
                     // instead. When it is the only end it stays in the list, and the cases below
@@ -439,7 +439,7 @@ public class DominoPrefabScript : MonoBehaviour
                                 break;
                         }
                     }
-                    pos.GetComponent<Text>().text = value.ToString();
+                    number.GetComponent<Text>().text = value.ToString();
                     sp.GetComponent<AvailableSpaceScript>().fivesSpaceScore = value;
 
                 }
