@@ -904,25 +904,25 @@ public class DominoPrefabScript : MonoBehaviour
 
         transform.DOMove(dc.targetLocation.position, 0.5f); //Move the domino to the new position being the empty space with the desired outline
 
-        int x = 0;
-        bool check = false;
+        int angle = 0;
+        bool topMatched = false;
         // A match on the top number decides the rotation. The bottom rotation is used only when
         // the top does not match, and the angle stays at 0 if neither matches.
         // DominoOrientationNo, from 0 to 3, indexes the rotation tables.
         if (topNumber == script.topNumber || topNumber == script.bottomNumber)
         {
-            x = dc.targetLocation.GetComponent<AvailableSpaceScript>().thisSpaceScript.topRotations[script.DominoOrientationNo]; //This is to work out the rotation of the domino so to check what the orientation of this domino is relative the the other moe exactly and how its connected or where its position is relative to it
-            check = true;
+            angle = dc.targetLocation.GetComponent<AvailableSpaceScript>().thisSpaceScript.topRotations[script.DominoOrientationNo]; //This is to work out the rotation of the domino so to check what the orientation of this domino is relative the the other moe exactly and how its connected or where its position is relative to it
+            topMatched = true;
         }
         if (bottomNumber == script.bottomNumber || bottomNumber == script.topNumber)
         {
-            if (!check)
+            if (!topMatched)
             {
-                x = dc.targetLocation.GetComponent<AvailableSpaceScript>().thisSpaceScript.bottomRotations[script.DominoOrientationNo];
+                angle = dc.targetLocation.GetComponent<AvailableSpaceScript>().thisSpaceScript.bottomRotations[script.DominoOrientationNo];
             }
             
         }
-        transform.DORotate(new Vector3(0, 0, x), 0.5f);
+        transform.DORotate(new Vector3(0, 0, angle), 0.5f);
 
 
         gc.yourDominoDPS.Remove(this);
