@@ -48,9 +48,7 @@ public class GameController : MonoBehaviour
     public GameObject topmost;
     public GameObject bottommost;
 
-    #region NEW BOOL
     public bool hasPlayable;
-    #endregion
 
     public void Awake()
     {
@@ -787,8 +785,6 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void CentreDominoes()
     {
-        #region NEW CODE
-
         Vector3 newLeftPos = dc.startingPos.position;
         Vector3 newRightPos = dc.startingPos.position;
         Vector3 newTopPos = dc.startingPos.position;
@@ -844,7 +840,6 @@ public class GameController : MonoBehaviour
             Vector3 newPos = d.transform.position - dif;
             d.DOMove(newPos, 1).SetEase(Ease.OutQuint);
         }
-        #endregion
     }
 
     #region CHECK ROUND OVER
