@@ -699,7 +699,7 @@ public class GameController : MonoBehaviour
 
         uic.opponentPassesPanel.transform.DOMove(bc.onScreenPosition.transform.position, 1).SetEase(Ease.InOutExpo);
 
-        while (true == true)
+        while (true)
         {
             if (hasPlayable != true)
             {
