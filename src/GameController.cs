@@ -798,7 +798,7 @@ public class GameController : MonoBehaviour
         Vector3 bottom = new Vector3(0,float.MaxValue,0);
 
         // Find leftmost, rightmost, topmost and bottommost dominoes in play
-        foreach (RectTransform domino in dc.playedDominoParent.transform)
+        foreach (Transform domino in dc.playedDominoParent.transform)
         {
             if (domino.position.x < left.x)
             {
