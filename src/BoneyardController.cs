@@ -91,7 +91,7 @@ public class BoneyardController : MonoBehaviour
         // Both targets are computed from the scale at call time. The tile grows by 0.1 for 0.5 s,
         // then returns to its start scale.
         domino.transform.DOScale(new Vector3(domino.transform.localScale.x + 0.1f, domino.transform.localScale.y + 0.1f, domino.transform.localScale.z + 0.1f), 0.5f);
-        domino.transform.DOScale(new Vector3(domino.transform.localScale.x, domino.transform.localScale.y, domino.transform.localScale.z), 0.5f).SetDelay(.5f);
+        domino.transform.DOScale(domino.transform.localScale, 0.5f).SetDelay(.5f);
         // Reparenting waits 0.6 s, just after the grow half of the pulse has finished.
         StartCoroutine(WaitAndSetOppParent(domino));
 

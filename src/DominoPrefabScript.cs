@@ -273,7 +273,7 @@ public class DominoPrefabScript : MonoBehaviour
             // The first tween scales up by 0.1; the second, delayed 0.5 seconds, returns to the
             // scale read here before any tween runs, so the tile ends where it started.
             transform.DOScale(new Vector3(transform.localScale.x + 0.1f, transform.localScale.y + 0.1f, transform.localScale.z + 0.1f), 0.5f); //Make the domino momentarily bigger before setting it back down for a scale effect 
-            transform.DOScale(new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z), 0.5f).SetDelay(0.5f);
+            transform.DOScale(transform.localScale, 0.5f).SetDelay(0.5f);
 
             Vector3 endPoint = Vector3.zero;
             // Each drawn tile goes 30 units to the right of the last child of the hand, so hand
@@ -1008,9 +1008,7 @@ public class DominoPrefabScript : MonoBehaviour
 
     public void UpdateDominoScale()
     {
-        Vector3 newScale = new Vector3(gc.playedDPS[0].transform.localScale.x, gc.playedDPS[0].transform.localScale.y, gc.playedDPS[0].transform.localScale.z);
-
-        transform.DOScale(newScale, 0.5f);
+        transform.DOScale(gc.playedDPS[0].transform.localScale, 0.5f);
     }
 
     /// <summary>

@@ -750,7 +750,7 @@ public class GameController : MonoBehaviour
         // shrinks back by the same amount after a 0.5 s delay. Both targets are worked out from
         // the scale before either tween starts.
         currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x + 0.1f, currentDomino.transform.localScale.y + 0.1f, currentDomino.transform.localScale.z + 0.1f), 0.5f);
-        currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x, currentDomino.transform.localScale.y, currentDomino.transform.localScale.z), 0.5f).SetDelay(0.5f);
+        currentDomino.transform.DOScale(currentDomino.transform.localScale, 0.5f).SetDelay(0.5f);
         // The second argument true keeps the tile's world position when it is re-parented to the
         // opponent hand.
         currentDomino.transform.SetParent(dc.opponentHandParent.transform, true);
@@ -964,7 +964,7 @@ public class GameController : MonoBehaviour
             currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x + 0.1f, currentDomino.transform.localScale.y + 0.1f, currentDomino.transform.localScale.z + 0.1f), 0.5f).SetEase(Ease.InOutExpo);
             // This target is taken from the scale before the pulse, so the tile returns to its
             // original size after the 0.5 s delay.
-            currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x, currentDomino.transform.localScale.y, currentDomino.transform.localScale.z), 0.5f).SetDelay(0.5f).SetEase(Ease.InOutExpo);
+            currentDomino.transform.DOScale(currentDomino.transform.localScale, 0.5f).SetDelay(0.5f).SetEase(Ease.InOutExpo);
             yourDominoDPS.Add(DPS);
             bc.boneyardDPS.Remove(DPS);
         }
@@ -976,7 +976,7 @@ public class GameController : MonoBehaviour
             // after a 0.3 s delay.
             float delay = 0.1f * i;
             currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x + 0.1f, currentDomino.transform.localScale.y + 0.1f, currentDomino.transform.localScale.z + 0.1f), 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay - 1);
-            currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x, currentDomino.transform.localScale.y, currentDomino.transform.localScale.z), 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay);
+            currentDomino.transform.DOScale(currentDomino.transform.localScale, 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay);
         }
 
         for (int i = 0; i < 7; i++)
@@ -994,7 +994,7 @@ public class GameController : MonoBehaviour
             GameObject currentDomino = opponentDominoDPS[i].transform.gameObject;
             float delay = 0.1f * i;
             currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x + 0.1f, currentDomino.transform.localScale.y + 0.1f, currentDomino.transform.localScale.z + 0.1f), 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay - 1);
-            currentDomino.transform.DOScale(new Vector3(currentDomino.transform.localScale.x, currentDomino.transform.localScale.y, currentDomino.transform.localScale.z), 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay);
+            currentDomino.transform.DOScale(currentDomino.transform.localScale, 0.5f).SetEase(Ease.InOutExpo).SetDelay(delay);
         }
 
         // The 1.5 s wait lets the dealing pulses finish before StartGame reveals and moves the
