@@ -97,7 +97,7 @@ public class GameController : MonoBehaviour
             if (theirHighestDomino.topNumber == theirHighestDomino.bottomNumber)
                 theirHighestDomino.doubleDotsBool = true;
             if (!theirHighestDomino.doubleDotsBool) theirHighestDomino.transform.DORotate(new Vector3(0, 0, 90), 0.5f);
-            if (theirHighestDomino.doubleDotsBool) theirHighestDomino.transform.DORotate(new Vector3(0, 0, 0), 0.5f);
+            if (theirHighestDomino.doubleDotsBool) theirHighestDomino.transform.DORotate(Vector3.zero, 0.5f);
             opponentDominoDPS.Remove(theirHighestDomino);
             playedDPS.Add(theirHighestDomino);
             // The first tile has both ends open, so it is marked as an end domino with neither

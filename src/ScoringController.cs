@@ -170,7 +170,7 @@ public class ScoringController : MonoBehaviour
                 // The second scale starts at 1.75 s, just as the first (1.5 s delay plus 0.25 s)
                 // ends, giving a grow-then-settle pulse.
                 yourScorePopup.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.25f).SetDelay(1.5f);
-                yourScorePopup.transform.DOScale(new Vector3(1.0f, 1.0f, 1.0f), 0.2f).SetDelay(1.75f);
+                yourScorePopup.transform.DOScale(Vector3.one, 0.2f).SetDelay(1.75f);
                 StartCoroutine(AnimateNumbers());
             }
 
@@ -182,7 +182,7 @@ public class ScoringController : MonoBehaviour
 
                 yourScorePopup.SetActive(true);
                 yourScorePopup.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.25f).SetDelay(1.5f);
-                yourScorePopup.transform.DOScale(new Vector3(1.0f, 1.0f, 1.0f), 0.2f).SetDelay(1.75f);
+                yourScorePopup.transform.DOScale(Vector3.one, 0.2f).SetDelay(1.75f);
                 StartCoroutine(AnimateNumbers());
             }
         }
@@ -198,7 +198,7 @@ public class ScoringController : MonoBehaviour
 
                 opponentScorePopup.SetActive(true);
                 opponentScorePopup.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.25f).SetDelay(1.5f);
-                opponentScorePopup.transform.DOScale(new Vector3(1.0f, 1.0f, 1.0f), 0.2f).SetDelay(1.75f);
+                opponentScorePopup.transform.DOScale(Vector3.one, 0.2f).SetDelay(1.75f);
                 StartCoroutine(AnimateNumbers());
             }
 
@@ -208,7 +208,7 @@ public class ScoringController : MonoBehaviour
 
                 opponentScorePopup.SetActive(true);
                 opponentScorePopup.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.25f).SetDelay(1.5f);
-                opponentScorePopup.transform.DOScale(new Vector3(1.0f, 1.0f, 1.0f), 0.2f).SetDelay(1.75f);
+                opponentScorePopup.transform.DOScale(Vector3.one, 0.2f).SetDelay(1.75f);
                 StartCoroutine(AnimateNumbers());
             }
         }
@@ -603,7 +603,7 @@ public class ScoringController : MonoBehaviour
         fivesScorePanelText.text = "+ " + score.ToString();
 
         fivesScorePanel.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.5f).SetEase(Ease.InOutExpo);
-        fivesScorePanel.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f).SetDelay(0.25f).SetEase(Ease.InOutExpo);
+        fivesScorePanel.transform.DOScale(Vector3.one, 0.2f).SetDelay(0.25f).SetEase(Ease.InOutExpo);
         fivesScorePanel.transform.DOMove(topMenuPosition, 2f).SetEase(Ease.InOutExpo);
 
         fivesScorePanel.GetComponent<Image>().DOFade(0, 1.5f).SetDelay(1f);
