@@ -36,44 +36,30 @@ public class AvailableSpaceScript : MonoBehaviour
     /// </summary>
     public void SetupSpaceScripts()
     {
-        spaceScript leftSpinner = new LeftSpinner();
-        availableSpaces.Add("Spinner Left", leftSpinner);
+        availableSpaces.Add("Spinner Left", new LeftSpinner());
 
-        spaceScript rightSpinner = new RightSpinner();
-        availableSpaces.Add("Spinner Right", rightSpinner);
+        availableSpaces.Add("Spinner Right", new RightSpinner());
 
-        spaceScript topSpinner = new TopSpinner();
-        availableSpaces.Add("Top Spinner", topSpinner);
+        availableSpaces.Add("Top Spinner", new TopSpinner());
 
-        spaceScript bottomSpinner = new BottomSpinner();
-        availableSpaces.Add("Bottom Spinner", bottomSpinner);
+        availableSpaces.Add("Bottom Spinner", new BottomSpinner());
 
-        spaceScript topTop = new TopTop();
-        availableSpaces.Add("Top Top", topTop);
-        spaceScript bottomBottom = new BottomBottom();
-        availableSpaces.Add("Bottom Bottom", bottomBottom);
+        availableSpaces.Add("Top Top", new TopTop());
+        availableSpaces.Add("Bottom Bottom", new BottomBottom());
 
-        spaceScript topLeft = new TopLeft();
-        availableSpaces.Add("Top Left", topLeft);
-        spaceScript bottomLeft = new BottomLeft();
-        availableSpaces.Add("Bottom Left", bottomLeft);
+        availableSpaces.Add("Top Left", new TopLeft());
+        availableSpaces.Add("Bottom Left", new BottomLeft());
 
-        spaceScript topRight = new TopRight();
-        availableSpaces.Add("Top Right", topRight);
-        spaceScript bottomRight = new BottomRight();
-        availableSpaces.Add("Bottom Right", bottomRight);
+        availableSpaces.Add("Top Right", new TopRight());
+        availableSpaces.Add("Bottom Right", new BottomRight());
 
-        spaceScript topRightSpinner = new TopRightSpinner();
-        availableSpaces.Add("Top Right Spinner", topRightSpinner);
+        availableSpaces.Add("Top Right Spinner", new TopRightSpinner());
 
-        spaceScript topLeftSpinner = new TopLeftSpinner();
-        availableSpaces.Add("Top Left Spinner", topLeftSpinner);
+        availableSpaces.Add("Top Left Spinner", new TopLeftSpinner());
 
-        spaceScript bottomRightSpinner = new TopRightSpinner();
-        availableSpaces.Add("Bottom Right Spinner", bottomRightSpinner);
+        availableSpaces.Add("Bottom Right Spinner", new TopRightSpinner());
 
-        spaceScript bottomLeftSpinner = new TopLeftSpinner();
-        availableSpaces.Add("Bottom Left Spinner", bottomLeftSpinner);
+        availableSpaces.Add("Bottom Left Spinner", new TopLeftSpinner());
 
         // Only objects tagged with one of these keys get a thisSpaceScript. For any other tag it
         // stays null and no rotation lists are filled.
