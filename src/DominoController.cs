@@ -74,11 +74,11 @@ public class DominoController : MonoBehaviour
     /// Draws without replacement from a copy, so the input list is left untouched and each tile
     /// appears once.
     /// </summary>
-    public List<DominoData> Shuffle(List<DominoData> domino)
+    public List<DominoData> Shuffle(List<DominoData> dominoes)
     {
-        List<DominoData> dominoListCopy = new List<DominoData>(domino);
+        List<DominoData> dominoListCopy = new List<DominoData>(dominoes);
         List<DominoData> newShuffledList = new List<DominoData>();
-        for (int i = 0; i < domino.Count; i++)
+        for (int i = 0; i < dominoes.Count; i++)
         {
             var randD = UnityEngine.Random.Range(0, dominoListCopy.Count);
             newShuffledList.Add(dominoListCopy[randD]);
