@@ -113,7 +113,7 @@ public class AvailableSpaceScript : MonoBehaviour
     }
 }
 /// <summary>
-/// Base for per-space orientation tables. Values are y-axis rotations in degrees: left 90, right
+/// Base for per-space orientation tables. Values are z-axis rotations in degrees: left 90, right
 /// -90, up 0 (default), down 180.
 /// </summary>
 public class spaceScript
@@ -124,11 +124,11 @@ public class spaceScript
     public virtual void SetupConnectionLists()
     { }
 
-    public int pointLeft = 90; // in rotation, y axis
-    public int pointRight = -90; // in rotation, y axis
+    public int pointLeft = 90; // in rotation, z axis
+    public int pointRight = -90; // in rotation, z axis
 
     public int pointUp;
-    public int pointDown = 180; // in rotation, y axis
+    public int pointDown = 180; // in rotation, z axis
     
     /// <summary>
     /// Each subclass adds exactly four entries to each list, in a fixed order. Code reading them by
